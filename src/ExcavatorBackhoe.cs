@@ -11,6 +11,7 @@ namespace VehicleDynamics
         private List<Transform> jointsDirections;
         private IEngine engine;
         private bool IsColliding;
+        private Vector3 collisionDirection;
 
         private List<object> blockersList;
         private Dictionary<object, float> rateModifiersDict;

@@ -12,6 +12,7 @@ namespace VehicleDynamics
         private IEngine engine;
         private ITracks tracks;
         private bool isColliding;
+        private Vector3 collisionDirection;
 
         public bool AguilonMode { get; private set; }
 

@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+    public interface IExcavatorIgnitionBlock
+    {
+        void SetBlocked(bool isBlocked);
+    }
+}

@@ -1,0 +1,11 @@
+using VehiclePhysics;
+
+namespace VehicleDynamics
+{
+    public interface IGrillDryControl
+    {
+        bool GrillsAreDrying();
+        void SetDryer(bool dryerEnabled);
+        void SetVehiclePhysics(VehicleBase vehiclebase);
+    }
+}

@@ -1,0 +1,8 @@
+namespace VehicleDynamics
+{
+    public interface ITracks
+    {
+        void SetBlocked(object blocker, bool blocked);
+        bool AreTracksMoving();
+    }
+}
