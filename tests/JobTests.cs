@@ -11,10 +11,10 @@ public class JobTests
     [Fact]
     public void FrontShovelArmDrivesTheControlWhileTheEngineWorks()
     {
-        Vehicle vehicle = Scene.Build(Scene.Settings<ExcavatorLoaderSettings>());
+        Vehicle vehicle = Scene.Build(Tests.Settings<ExcavatorLoaderSettings>());
         Scene.TurnKey(vehicle);
         IExcavatorLoader loader = vehicle.GetInteriorComponent<IExcavatorLoader>();
-        ExcavatorLoaderControl control = Scene.Control(vehicle);
+        ExcavatorLoaderControl control = Tests.Control(vehicle);
         control.boomPosition = 0.3f;
         control.swingJoint.localRotation = new Quaternion { w = 1 };
 
@@ -32,51 +32,29 @@ public class JobTests
     [Fact]
     public void BackhoeArmNegatesTheBucketInput()
     {
-        Vehicle vehicle = Scene.Build(Scene.Settings<ExcavatorBackhoeSettings>());
+        Vehicle vehicle = Scene.Build(Tests.Settings<ExcavatorBackhoeSettings>());
         Scene.TurnKey(vehicle);
         IExcavatorBackhoe backhoe = vehicle.GetInteriorComponent<IExcavatorBackhoe>();
 
         backhoe.SetBucketInput(0.5f);
         backhoe.SetArmInput(0.5f);
 
-        Assert.Equal(-0.5f, Scene.Control(vehicle).frontBucketInput);
-        Assert.Equal(0.5f, Scene.Control(vehicle).armInput);
+        Assert.Equal(-0.5f, Tests.Control(vehicle).frontBucketInput);
+        Assert.Equal(0.5f, Tests.Control(vehicle).armInput);
     }
 
     [Fact]
     public void BackhoeLoaderSeatBackEnablesTheBackhoeAndMovesTheCargo()
     {
-        Transform backAnchor = null;
-        Vehicle vehicle = Scene.Build(Scene.Settings<ExcavatorBackhoeSettings>(), true, BackhoeLoaderParts(a => backAnchor = a));
+        Vehicle vehicle = Tests.BackhoeLoader();
         Scene.TurnKey(vehicle);
 
         vehicle.GetInteriorComponent<IBackhoeLoader>().SetSeatPosition(BackhoeLoader.SeatPositionType.back);
         vehicle.GetInteriorComponent<IExcavatorBackhoe>().SetBoomInput(1);
 
         Assert.False(vehicle.GetInteriorComponent<IWheelLoader>().ArmEnabled);
-        Assert.Equal(1, Scene.Control(vehicle).boomInput);
-        Assert.Same(backAnchor, vehicle.GetComponentInChildren<CargoManager>().CargoAnchor);
-    }
-
-    /// <summary>
-    /// A cargo manager, then a back anchor (z -2) before a front one (z 2).
-    /// </summary>
-    public static System.Action<GameObject, GameObject> BackhoeLoaderParts(System.Action<Transform> backAnchor)
-    {
-        return (root, physics) =>
-        {
-            Scene.Child(root, "cargo").AddComponent<CargoManager>();
-            foreach (float z in new float[] { -2, 2 })
-            {
-                GameObject anchor = Scene.Child(root, "anchor");
-                anchor.transform.position = new Vector3(0, 0, z);
-                anchor.AddComponent<CargoAnchorSwitcher>();
-                if (z < 0)
-                {
-                    backAnchor(anchor.transform);
-                }
-            }
-        };
+        Assert.Equal(1, Tests.Control(vehicle).boomInput);
+        Assert.Equal("back anchor", vehicle.GetComponentInChildren<CargoManager>().CargoAnchor.gameObject.name);
     }
 
     [Fact]
@@ -99,17 +77,17 @@ public class JobTests
     [Fact]
     public void IgnitionBlockKeepsTheKeyOffAndWrongIgnitionBlocksTracksAndArm()
     {
-        Vehicle blocked = Scene.Build(Scene.Settings<ExcavatorLoaderSettings>(s => s.blockType = ExcavatorIgnitionBlock.BlockType.IgnitionBlock));
+        Vehicle blocked = Scene.Build(Tests.Settings<ExcavatorLoaderSettings>(s => s.blockType = ExcavatorIgnitionBlock.BlockType.IgnitionBlock));
         blocked.GetInteriorComponent<IExcavatorIgnitionBlock>().SetBlocked(true);
         Scene.TurnKey(blocked);
         Assert.Equal(IgnitionController.IgnitionStatus.Off, blocked.GetInteriorComponent<IIgnitionController>().Status);
 
-        Vehicle wrong = Scene.Build(Scene.Settings<ExcavatorLoaderSettings>());
+        Vehicle wrong = Scene.Build(Tests.Settings<ExcavatorLoaderSettings>());
         Scene.TurnKey(wrong);
         wrong.GetInteriorComponent<IExcavatorIgnitionBlock>().SetBlocked(true);
         wrong.GetInteriorComponent<IExcavator>().SetBoomInput(1);
         Assert.True(wrong.VehicleBase.tracksBlocked);
-        Assert.Equal(0, Scene.Control(wrong).boomInput);
+        Assert.Equal(0, Tests.Control(wrong).boomInput);
     }
 
     [Fact]

@@ -1,25 +1,28 @@
+// Unity's part, which can't run here: builds a vehicle as a loaded scene holds it. The example
+// and the tests build their vehicles with it.
 using System;
 using UnityEngine;
 using VehicleDynamics;
 using VehiclePhysics;
 using VehiclePhysics.Specialized;
 
-/// <summary>
-/// Builds a vehicle as a Unity scene holds it: the VehiclePhysics vehicle and the parts under the
-/// vehicle's object (addParts gets it and the VehiclePhysics vehicle's), the Vehicle added last so
-/// that its Awake runs.
-/// </summary>
-static class Scene
+public static class Scene
 {
-    public const float Gravity = 3;
+    public const float InputGravity = 3;
 
+    /// <summary>
+    /// The vehicle's object with the VehiclePhysics vehicle under it; with excavator settings, the
+    /// arm's control, joints and a collider; the parts that addParts adds (it gets the vehicle's
+    /// object and the VehiclePhysics vehicle's); then the Vehicle, whose Awake runs when the
+    /// object turns active, as in a loaded scene. The key stays Off.
+    /// </summary>
     public static Vehicle Build(ExcavatorSettings settings, bool hasWheelLoader = false, Action<GameObject, GameObject> addParts = null)
     {
         GameObject root = new GameObject("vehicle");
         GameObject physics = Child(root, "vehicle physics");
         VehicleBase vehicleBase = physics.AddComponent<VehicleBase>();
-        vehicleBase.engineIdleRpm = 1000;
-        vehicleBase.engineMaxRpm = 2000;
+        vehicleBase.engineIdleRpm = 800;
+        vehicleBase.engineMaxRpm = 2200;
         vehicleBase.engineRpm = 1500;
         if (settings != null)
         {
@@ -33,8 +36,8 @@ static class Scene
             control.boomJoint = integration.miscellaneousTransforms[1];
             control.armJoint = integration.miscellaneousTransforms[2];
             control.rearBucketJoint = control.frontBucketJoint = integration.miscellaneousTransforms[3];
-            control.swingInputGravity = control.boomInputGravity = control.armInputGravity = Gravity;
-            control.rearBucketInputGravity = control.frontBucketInputGravity = Gravity;
+            control.swingInputGravity = control.boomInputGravity = control.armInputGravity = InputGravity;
+            control.rearBucketInputGravity = control.frontBucketInputGravity = InputGravity;
             Child(physics, "shovel collider").AddComponent<CollisionChecker>();
         }
         addParts?.Invoke(root, physics);
@@ -47,27 +50,16 @@ static class Scene
         return vehicle;
     }
 
-    public static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name, float z = 0)
     {
         GameObject child = new GameObject(name);
         child.transform.SetParent(parent.transform);
+        child.transform.position = new Vector3(0, 0, z);
         return child;
-    }
-
-    public static T Settings<T>(Action<T> set = null) where T : ExcavatorSettings, new()
-    {
-        T settings = ScriptableObject.CreateInstance<T>();
-        set?.Invoke(settings);
-        return settings;
     }
 
     public static void TurnKey(Vehicle vehicle, IgnitionController.IgnitionStatus status = IgnitionController.IgnitionStatus.On)
     {
         vehicle.GetInteriorComponent<IIgnitionController>().SetStatus(status);
-    }
-
-    public static ExcavatorLoaderControl Control(Vehicle vehicle)
-    {
-        return vehicle.VehicleBase.GetComponent<ExcavatorLoaderControl>();
     }
 }
