@@ -98,7 +98,7 @@ namespace VehicleDynamics
                 }
                 else 
                 { 
-                    excavatorControl.boomInput = input * HydraulicCompresionFactor(input, 0); 
+                    excavatorControl.boomInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 0) : 0; 
                 }
                 AguilonActivatedInBoom = true;
             }
@@ -121,7 +121,7 @@ namespace VehicleDynamics
                 }
                 else
                 {
-                    excavatorControl.armInput = input * HydraulicCompresionFactor(input, 1);
+                    excavatorControl.armInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 1) : 0;
                 }
                 AguilonActivatedInArm = true;
             }
@@ -149,7 +149,7 @@ namespace VehicleDynamics
                 }
                 else
                 {
-                    excavatorControl.frontBucketInput = input * HydraulicCompresionFactor(input, 2);
+                    excavatorControl.frontBucketInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 2) : 0;
                 }
                 AguilonActivatedInBucket = true;
             }

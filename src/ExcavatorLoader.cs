@@ -95,7 +95,7 @@ namespace VehicleDynamics
                 }
                 else
                 {
-                    excavatorControl.boomInput = input * HydraulicCompresionFactor(input, 0);
+                    excavatorControl.boomInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 0) : 0;
                 }
                 AguilonActivatedInBoom = true;
             }
@@ -128,7 +128,7 @@ namespace VehicleDynamics
                 }
                 else
                 {
-                    excavatorControl.armInput = input * HydraulicCompresionFactor(input, 1);
+                    excavatorControl.armInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 1) : 0;
                 }
                 AguilonActivatedInArm = true;
             }
@@ -153,7 +153,7 @@ namespace VehicleDynamics
                 }
                 else 
                 {
-                    excavatorControl.rearBucketInput = input * HydraulicCompresionFactor(input, 2);
+                    excavatorControl.rearBucketInput = IsOn() && enabled && !isBlocked ? input * HydraulicCompresionFactor(input, 2) : 0;
                 }
                 AguilonActivatedInBucket = true;
             }

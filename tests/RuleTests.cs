@@ -101,6 +101,15 @@ public class RuleTests
         Scene.TurnKey(vehicle, IgnitionController.IgnitionStatus.Off);
         arm.SetBoomInput(1);
         Assert.Equal(0, arm.GetBoomInput());
+
+        Time.deltaTime = 0.5f;
+        Collide(vehicle, new Vector3(0, 1, 0));
+        arm.SetBoomInput(-1);
+        arm.SetArmInput(-1);
+        if (backhoe) ((IExcavatorBackhoe)arm).SetBucketInput(1); else ((IExcavatorLoader)arm).SetRearBucketInput(-1);
+        Assert.Equal(0, arm.GetBoomInput());
+        Assert.Equal(0, arm.GetArmInput());
+        Assert.Equal(0, Tests.Control(vehicle).frontBucketInput + Tests.Control(vehicle).rearBucketInput);
     }
 
     [Theory, InlineData(false), InlineData(true)]
