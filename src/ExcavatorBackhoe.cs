@@ -37,7 +37,7 @@ namespace VehicleDynamics
 
         public void SetVehicle(Vehicle vehicle)
         {
-            blockersList = new List<object>(); ;
+            blockersList = new List<object>();
             rateModifiersDict = new Dictionary<object, float>();
             excavatorControl = vehicle.VehicleBase.GetComponent<ExcavatorLoaderControl>();
             jointsDirections = vehicle.VehicleBase.GetComponent<VPPIntegration>().miscellaneousTransforms;
