@@ -5,7 +5,8 @@ using VehiclePhysics.Specialized;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on. The arms' rules run on both arms (backhoe false and true).
+/// The rules the interior components rest on. The arms' rules run on both arms (backhoe false
+/// and true).
 /// </summary>
 public class RuleTests
 {

@@ -4,9 +4,9 @@ using VehiclePhysics.Specialized;
 using Xunit;
 
 /// <summary>
-/// One test a job, each through a vehicle that Vehicle's Awake has put together.
+/// One test per interior component, each through a vehicle that Vehicle's Awake has put together.
 /// </summary>
-public class JobTests
+public class ComponentTests
 {
     [Fact]
     public void FrontShovelArmDrivesTheControlWhileTheEngineWorks()
